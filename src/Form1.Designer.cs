@@ -17,6 +17,13 @@ namespace NetworkInstall
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Form1));
+            System.Windows.Forms.TreeNode treeNode1 = new System.Windows.Forms.TreeNode("New");
+            System.Windows.Forms.TreeNode treeNode2 = new System.Windows.Forms.TreeNode("User", new System.Windows.Forms.TreeNode[] {
+            treeNode1});
+            System.Windows.Forms.TreeNode treeNode3 = new System.Windows.Forms.TreeNode("Installed");
+            System.Windows.Forms.TreeNode treeNode4 = new System.Windows.Forms.TreeNode("KLI", new System.Windows.Forms.TreeNode[] {
+            treeNode2,
+            treeNode3});
             this.button_weiter = new System.Windows.Forms.Button();
             this.button_delete = new System.Windows.Forms.Button();
             this.label1 = new System.Windows.Forms.Label();
@@ -141,8 +148,16 @@ namespace NetworkInstall
             resources.ApplyResources(this.treeView, "treeView");
             this.treeView.LineColor = System.Drawing.Color.FromArgb(64, 64, 64);
             this.treeView.Name = "treeView";
+            treeNode1.Name = "New";
+            treeNode1.Text = "New";
+            treeNode2.Name = "User";
+            treeNode2.Text = "User";
+            treeNode3.Name = "Installed";
+            treeNode3.Text = "Installed";
+            treeNode4.Name = "KLI";
+            treeNode4.Text = "KLI";
             this.treeView.Nodes.AddRange(new System.Windows.Forms.TreeNode[] {
-            ((System.Windows.Forms.TreeNode)(resources.GetObject("treeView.Nodes")))});
+            treeNode4});
             this.treeView.AfterLabelEdit += new System.Windows.Forms.NodeLabelEditEventHandler(this.treeView_AfterLabelEdit);
             this.treeView.DoubleClick += new System.EventHandler(this.treeView_DoubleClick);
             // 

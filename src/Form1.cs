@@ -180,7 +180,7 @@ namespace NetworkInstall
                                             break;
                                         default:
                                             logit("IpConfigType: " + conf + " not programmed. Knows: LwipStatic, IpnetStatic");
-                                            CloseApp();
+                                            _closeAPP = true;
                                             break;
                                     }
                                     gefunden = true;
@@ -235,6 +235,7 @@ namespace NetworkInstall
                                         logit("Unknow Format in EthernetKRL.xml / <NetDependency><NetConfig>" +
                                               nc.Item(0).InnerText);
                                         CloseApp();
+                                        return;
                                     }
 
                                 }
