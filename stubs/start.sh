@@ -12,10 +12,11 @@ cd "$here/../controller"
 lay() { [ -e "$2" ] || cp "$here/$1" "$2"; }
 kli='C:\KRC\ROBOTER\Config\User\Common\KLIConfig.xml'
 user='C:\KRC\ROBOTER\Config\User\Common\EthernetKRL.xml'
+uninst='C:\KRC_OPTION\EthernetKRL\REINST\Internat\KrcSetup\Krc\Roboter\Config\User\Common\EthernetKRL.xml'
 case "${1:-}" in
-  D) lay UserConfig.xml 'C:\KRC_OPTION\EthernetKRL\REINST\Internat\KrcSetup\Krc\Roboter\Config\User\Common\EthernetKRL.xml'
+  D) lay UserConfig.xml "$uninst"
      lay KLIConfig.xml "$kli" ;;
-  R) lay UserConfig.xml 'C:\KRC_OPTION\EthernetKRL\REINST\Internat\KrcSetup\Krc\Roboter\Config\User\Common\EthernetKRL.xml'
+  R) lay UserConfig.xml "$uninst"
      lay KLIConfig.xml "$kli"
      lay KLIConfig.xml 'C:\KRC_OPTION\EthernetKRL\REINST\Internat\KLI\KLIConfig.xml'
      lay UserConfig.xml 'C:\KRC_OPTION\EthernetKRL\REINST\Internat\KLI\EthernetKRL.xml' ;;
