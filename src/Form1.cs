@@ -219,7 +219,8 @@ namespace NetworkInstall
                             // GetElementsByTagName returns a live list, so Count drops as entries
                             // are removed. Each pass must remove the first entry, or the loop
                             // never ends. When only one entry is left, deletenode empties it, and
-                            // the next pass removes it through the else branch.
+                            // the next pass removes it through the else branch. An entry that
+                            // deletenode leaves in place is an unknown format.
                             var nc = xmlDocUser.GetElementsByTagName(NodeNc);
                             while (nc.Count > 0)
                             {
@@ -228,7 +229,10 @@ namespace NetworkInstall
                                     try
                                     {
                                         int delIndex = Convert.ToInt32(nc.Item(0).InnerText);
+                                        XmlNode delNode = nc.Item(0);
                                         deletenode(delIndex, "");
+                                        if ((nc.Item(0) == delNode) && (delNode.InnerText != ""))
+                                            throw new FormatException();
                                     }
                                     catch
                                     {
@@ -597,7 +601,8 @@ namespace NetworkInstall
         {
             IPAddress ipaddress;
             // Nodes shown as "unknown IP" do not parse, so they cannot be deleted here.
-            if ((IPAddress.TryParse(treeView.SelectedNode.Text, out ipaddress)) &&
+            if ((treeView.SelectedNode != null) &&
+                (IPAddress.TryParse(treeView.SelectedNode.Text, out ipaddress)) &&
                 (treeView.SelectedNode.Parent.Name == TreeUser))
             {
                 deletenode(0, treeView.SelectedNode.Text);
@@ -630,7 +635,7 @@ namespace NetworkInstall
                                 iDeleteUnit = Convert.ToInt32(iDeleteUnitStr);
                                 break;
                             }
-                            if (nodel2.Attributes["Unit"].Value == iDeleteUnitStr)
+                            if ((nodel2.Attributes["Unit"].Value == iDeleteUnitStr) && (IP == ""))
                             {
                                 nodel1tmp = nodel1;
                                 break;

@@ -168,12 +168,13 @@ namespace NetworkInstall.Tests
         [Fact]
         public void Job6_DeletesAnInterfaceAndMovesTheUnitsAboveDown()
         {
+            Patch(Kli, "Unit=\"1\"", "Unit=\"0\"");
             Open("");
             Select("10.0.5.1");
             Click("button_delete");
             Assert.Equal(new[] { "10.0.7.1", "New" }, Texts("User"));
             Click("button_weiter");
-            Assert.Equal(Installed + "5=10.0.6.1 6=10.0.7.1", Read(Kli, "IfConfig"));
+            Assert.Equal("0=192.168.0.2 2=172.17.0.1 5=10.0.6.1 6=10.0.7.1", Read(Kli, "IfConfig"));
             Assert.Equal("6", Read(User, "NetConfig"));
         }
 
@@ -248,6 +249,7 @@ namespace NetworkInstall.Tests
         [InlineData("", Kli, null, "... In load configuration.")]
         [InlineData("D", Kli, "Unit=\"7\" IpConfigType=\"LwipStatic\"", "IpConfigType: LwipStatic not programmed.")]
         [InlineData("D", Uninst, "<NetConfig>abc</NetConfig><NetConfig>5", "Unknow Format in EthernetKRL.xml / <NetDependency><NetConfig>abc")]
+        [InlineData("D", Uninst, "<NetConfig> 7 </NetConfig><NetConfig>5", "Unknow Format in EthernetKRL.xml / <NetDependency><NetConfig> 7 ")]
         public void Job13_ABrokenConfigIsLoggedOnceAndClosesWithoutSaving(string mode, string file, string broken, string fault)
         {
             if (broken == null) File.Delete(file);
