@@ -20,11 +20,11 @@ namespace NetworkInstall
             int X, int Y, int cx, int cy, uint uFlags);
 
         /// <summary>
-        /// "New" is refused once the highest unit reaches this value. With _iPsLast starting at 4,
+        /// "New" is refused once the highest unit reaches this value. With _ipsLast starting at 4,
         /// that allows units 5 through 9, which is five added interfaces.
         /// </summary>
         private const int MaxIPs = 9;
-        private const string TreeKlIroot = "KLI";
+        private const string TreeKliRoot = "KLI";
         private const string TreeUser = "User";
         private const string TreeInstalled = "Installed";
 
@@ -66,7 +66,7 @@ namespace NetworkInstall
         /// Holds the highest unit number seen. It starts at 4, so added units begin at 5 unless
         /// KLIConfig already holds a higher one.
         /// </summary>
-        private int _iPsLast = 4;
+        private int _ipsLast = 4;
         private int _countIPs;
         private string _callParam = "";
         private bool _closeAPP;
@@ -159,8 +159,8 @@ namespace NetworkInstall
                         {
                             string UnitStr = childrenNode.Attributes["Unit"].Value;
                             int x = Convert.ToInt32(UnitStr);
-                            if (x > _iPsLast)
-                                _iPsLast = x;
+                            if (x > _ipsLast)
+                                _ipsLast = x;
 
                             // Units listed in EthernetKRL.xml go under User and can be edited. All
                             // others go under Installed, and edittext leaves those alone.
@@ -176,7 +176,7 @@ namespace NetworkInstall
                                             // Inserting at index 0 puts each entry ahead of the
                                             // existing children, so a trailing "New" placeholder
                                             // stays last.
-                                            treeView.Nodes[TreeKlIroot].Nodes[TreeUser].Nodes.Insert(0, getIP(childrenNode));
+                                            treeView.Nodes[TreeKliRoot].Nodes[TreeUser].Nodes.Insert(0, getIP(childrenNode));
                                             break;
                                         default:
                                             logit("IpConfigType: " + conf + " not programmed. Knows: LwipStatic, IpnetStatic");
@@ -189,13 +189,13 @@ namespace NetworkInstall
                             }
                             if (!gefunden)
                             {
-                                treeView.Nodes[TreeKlIroot].Nodes[TreeInstalled].Nodes.Insert(0, getIP(childrenNode));
+                                treeView.Nodes[TreeKliRoot].Nodes[TreeInstalled].Nodes.Insert(0, getIP(childrenNode));
                             }
                         }
                     }
                 }
 
-                treeView.Nodes[TreeKlIroot].ExpandAll();
+                treeView.Nodes[TreeKliRoot].ExpandAll();
                 treeView.Select();
             }
             catch (Exception exc)
@@ -270,10 +270,10 @@ namespace NetworkInstall
 
                             // Rebuilds each interface recorded in the saved files on top of the
                             // current KLIConfig. Restored devices get new unit numbers after
-                            // _iPsLast, not their saved ones. Entries that are not numbers are
+                            // _ipsLast, not their saved ones. Entries that are not numbers are
                             // skipped.
-                            XmlNodeList ddependencyNodeNc = xmlDocUserPrepInst.GetElementsByTagName(NodeNc);
-                            foreach (XmlNode dndL0 in ddependencyNodeNc)
+                            XmlNodeList dependencyNodeNc = xmlDocUserPrepInst.GetElementsByTagName(NodeNc);
+                            foreach (XmlNode dndL0 in dependencyNodeNc)
                             {
                                 int i = 0;
                                 try
@@ -578,7 +578,7 @@ namespace NetworkInstall
                 {
                     // The limit applies only to adding; editing an existing address is still
                     // allowed at the limit.
-                    if ((treeView.SelectedNode.Text == "New") && (_iPsLast >= MaxIPs))
+                    if ((treeView.SelectedNode.Text == "New") && (_ipsLast >= MaxIPs))
                     {
                         timer1.Start();
                         picture_Att.Visible = true;
@@ -705,9 +705,9 @@ namespace NetworkInstall
                     {
                     }
                 }
-                // This keeps _iPsLast equal to the highest unit still in use, because the
+                // This keeps _ipsLast equal to the highest unit still in use, because the
                 // renumbering above removed exactly one number.
-                _iPsLast--;
+                _ipsLast--;
             }
             catch (Exception exc)
             {
@@ -717,7 +717,7 @@ namespace NetworkInstall
         }
 
         /// <summary>
-        /// Gives the new device the next unit after _iPsLast. With the default of 4, the first
+        /// Gives the new device the next unit after _ipsLast. With the default of 4, the first
         /// device added is unit 5. The device is appended under the first PhysicalNetworkDevice,
         /// and its unit is recorded in EthernetKRL.xml.
         /// </summary>
@@ -726,7 +726,7 @@ namespace NetworkInstall
             // doc must hold the VirtualNetworkDevice template. The template has no XML
             // declaration, so FirstChild is that element, and its first child is IfConfig.
             XmlNode nodel1tmp = doc.FirstChild;
-            nodel1tmp.ChildNodes[0].Attributes["Unit"].Value = (++_iPsLast).ToString();
+            nodel1tmp.ChildNodes[0].Attributes["Unit"].Value = (++_ipsLast).ToString();
             nodel1tmp.ChildNodes[0].Attributes["Ip"].Value = IpNew;
             nodel1tmp.ChildNodes[0].Attributes["Netmask"].Value = MaskNew;
 
@@ -740,7 +740,7 @@ namespace NetworkInstall
             {
                 if (nodeUserL3.InnerText == "")
                 {
-                    nodeUserL3.InnerText = _iPsLast.ToString();
+                    nodeUserL3.InnerText = _ipsLast.ToString();
                     setInnerTxt = true;
                 }
             }
@@ -751,7 +751,7 @@ namespace NetworkInstall
                 // NetDependency.
                 doc.Load(new StringReader(NodeNc1));
                 nodel1tmp = doc.FirstChild;
-                nodel1tmp.InnerText = _iPsLast.ToString();
+                nodel1tmp.InnerText = _ipsLast.ToString();
                 XmlNode newNodeUser = xmlDocUser.ImportNode(nodel1tmp, true);
                 xmlDocUser.GetElementsByTagName(NodeNd)[0].AppendChild(newNodeUser);
             }
