@@ -304,8 +304,7 @@ namespace NetworkInstall
                                                     doc.Load(new StringReader(NodeIpNet));
                                                     break;
                                                 default:
-                                                    logit("IpConfigType:" +
-                                                          nodeVndL2.Attributes["IpConfigType"].InnerText +
+                                                    logit("IpConfigType:" + conf +
                                                           "not programmed. Knows: LwipStatic, IpnetStatic");
                                                     CloseApp();
                                                     break;
@@ -403,7 +402,7 @@ namespace NetworkInstall
                     // The address is rejected if it does not parse, if it starts with "192.168.0",
                     // or if any IfConfig already uses it.
                     if (e.Label.StartsWith("192.168.0"))
-                        if (inputok) inputok = false;
+                        inputok = false;
                     if (inputok)
                     {
                         foreach (XmlNode nodeL1 in xmlDocKli.GetElementsByTagName(NodeVnd))
@@ -681,7 +680,7 @@ namespace NetworkInstall
                             int x = Convert.ToInt32(nodel2.Attributes["Unit"].Value);
                             if (x > iDeleteUnit)
                             {
-                                nodel2.Attributes["Unit"].Value = (x -= 1).ToString();
+                                nodel2.Attributes["Unit"].Value = (x - 1).ToString();
                                 // Each VirtualNetworkDevice is treated as holding one IfConfig, so
                                 // the scan of that device stops after the first shift.
                                 break;
@@ -698,7 +697,7 @@ namespace NetworkInstall
                         {
                             int x = Convert.ToInt32(nodeUserL3.InnerText);
                             if (x > iDeleteUnit)
-                                nodeUserL3.InnerText = (x -= 1).ToString();
+                                nodeUserL3.InnerText = (x - 1).ToString();
                         }
                     }
                     catch
@@ -759,9 +758,8 @@ namespace NetworkInstall
 
         private string getIP(XmlNode cd)
         {
-            string result;
             // Addresses that do not parse are shown as "unknown IP".
-            result = cd.Attributes.GetNamedItem("Ip").InnerText;
+            string result = cd.Attributes.GetNamedItem("Ip").InnerText;
             IPAddress o;
             bool isIP = IPAddress.TryParse(result, out o);
             return isIP ? result : @"unknown IP";
